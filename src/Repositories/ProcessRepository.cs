@@ -1,6 +1,5 @@
 using Biz.Process.Models;
 using SqlSugar;
-using SqlSugar.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
