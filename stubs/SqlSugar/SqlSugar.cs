@@ -46,10 +46,9 @@ namespace SqlSugar
         internal static ColumnDescriptor PrimaryKey<T>(IDataContext db)
             => db.MappingSchema.GetEntityDescriptor(typeof(T)).Columns.First(c => c.IsPrimaryKey);
 
-        // The row whose primary key, as the mapping names it, equals id; id is sent as a parameter.
-        internal static Expression<Func<T, bool>> KeyEquals<T>(IDataContext db, object id)
+        // The row whose primary key equals id; id is sent as a parameter.
+        internal static Expression<Func<T, bool>> KeyEquals<T>(ColumnDescriptor key, object id)
         {
-            var key = PrimaryKey<T>(db);
             Expression<Func<object>> value = () => id;
             var x = Expression.Parameter(typeof(T), "x");
             var equals = Expression.Equal(Expression.MakeMemberAccess(x, key.MemberInfo), Expression.Convert(value.Body, key.MemberType));
@@ -77,7 +76,7 @@ namespace SqlSugar
 
         public Task<T> FirstAsync() => _query.FirstOrDefaultAsync();
 
-        public Task<T> InSingleAsync(object id) => _query.FirstOrDefaultAsync(SqlSugarClient.KeyEquals<T>(_db, id));
+        public Task<T> InSingleAsync(object id) => _query.FirstOrDefaultAsync(SqlSugarClient.KeyEquals<T>(SqlSugarClient.PrimaryKey<T>(_db), id));
     }
 
     public class SugarInsertable<T>
@@ -116,8 +115,8 @@ namespace SqlSugar
         // Writes the row whose primary key the entity holds.
         public Task<int> ExecuteCommandAsync()
         {
-            var id = SqlSugarClient.PrimaryKey<T>(_db).MemberAccessor.GetValue(_entity);
-            return _db.GetTable<T>().UpdateAsync(SqlSugarClient.KeyEquals<T>(_db, id), _columns);
+            var key = SqlSugarClient.PrimaryKey<T>(_db);
+            return _db.GetTable<T>().UpdateAsync(SqlSugarClient.KeyEquals<T>(key, key.MemberAccessor.GetValue(_entity)), _columns);
         }
     }
 }
