@@ -115,7 +115,7 @@ namespace Biz.Process.Repositories
             };
             // Only EndTime is written, so a row's other columns keep their values; an id with no
             // row updates nothing and throws nothing.
-            await _db.GetDb().Updateable(process).UpdateColumns(x => new ProcessRecord { EndTime = DateTime.Now }).ExecuteCommandAsync();
+            await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord { EndTime = DateTime.Now }).Where(x => x.Id == process.Id).ExecuteCommandAsync();
         }
 
         public async Task UpdateProcess(int processId)
@@ -126,7 +126,7 @@ namespace Biz.Process.Repositories
             };
             // Touches UpdateTime alone; with UpdateServerTime set on that column the stored value
             // may come from the database clock.
-            await _db.GetDb().Updateable(process).UpdateColumns(x => new ProcessRecord { UpdateTime = DateTime.Now }).ExecuteCommandAsync();
+            await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord { UpdateTime = DateTime.Now }).Where(x => x.Id == process.Id).ExecuteCommandAsync();
         }
 
         public async Task UpdateProcessVin(int processId, string vin)
@@ -136,12 +136,12 @@ namespace Biz.Process.Repositories
                 Id = processId
             };
             // Only SerialNo changes; the vin argument is stored as the serial number.
-            await _db.GetDb().Updateable(process).UpdateColumns(x => new ProcessRecord
+            await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord
             {
 
                 SerialNo = vin,
 
-            }).ExecuteCommandAsync();
+            }).Where(x => x.Id == process.Id).ExecuteCommandAsync();
         }
 
         /// <summary>
@@ -159,13 +159,14 @@ namespace Biz.Process.Repositories
 
             // With append set, the new text is added to the stored remark in the UPDATE itself, so
             // there is no separate read first.
-            await _db.GetDb().Updateable(process)
-                .UpdateColumns(x => new ProcessRecord
+            await _db.GetDb().Updateable<ProcessRecord>()
+                .SetColumns(x => new ProcessRecord
                 {
                     Remark = append ?
                         (x.Remark + remark) :  // 追加备注
                         remark                 // 覆盖备注
                 })
+                .Where(x => x.Id == process.Id)
                 .ExecuteCommandAsync();
         }
     }

@@ -41,7 +41,7 @@ namespace SqlSugar
 
         public SugarInsertable<T> Insertable<T>(T entity) => new SugarInsertable<T>(_db, entity);
 
-        public SugarUpdateable<T> Updateable<T>(T entity) where T : class => new SugarUpdateable<T>(_db, entity);
+        public SugarUpdateable<T> Updateable<T>() where T : class => new SugarUpdateable<T>(_db);
 
         internal static ColumnDescriptor PrimaryKey<T>(IDataContext db)
             => db.MappingSchema.GetEntityDescriptor(typeof(T)).Columns.First(c => c.IsPrimaryKey);
@@ -96,27 +96,27 @@ namespace SqlSugar
     public class SugarUpdateable<T> where T : class
     {
         private readonly IDataContext _db;
-        private readonly T _entity;
         private Expression<Func<T, T>> _columns;
+        private Expression<Func<T, bool>> _where;
 
-        internal SugarUpdateable(IDataContext db, T entity)
+        internal SugarUpdateable(IDataContext db)
         {
             _db = db;
-            _entity = entity;
         }
 
-        // Only the columns that the setter names are written.
-        public SugarUpdateable<T> UpdateColumns(Expression<Func<T, T>> columns)
+        // Only the columns that the setter names are written, with the values it gives.
+        public SugarUpdateable<T> SetColumns(Expression<Func<T, T>> columns)
         {
             _columns = columns;
             return this;
         }
 
-        // Writes the row whose primary key the entity holds.
-        public Task<int> ExecuteCommandAsync()
+        public SugarUpdateable<T> Where(Expression<Func<T, bool>> predicate)
         {
-            var key = SqlSugarClient.PrimaryKey<T>(_db);
-            return _db.GetTable<T>().UpdateAsync(SqlSugarClient.KeyEquals<T>(key, key.MemberAccessor.GetValue(_entity)), _columns);
+            _where = predicate;
+            return this;
         }
+
+        public Task<int> ExecuteCommandAsync() => _db.GetTable<T>().UpdateAsync(_where, _columns);
     }
 }
