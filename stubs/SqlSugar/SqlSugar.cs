@@ -42,18 +42,6 @@ namespace SqlSugar
         public SugarInsertable<T> Insertable<T>(T entity) => new SugarInsertable<T>(_db, entity);
 
         public SugarUpdateable<T> Updateable<T>() where T : class => new SugarUpdateable<T>(_db);
-
-        internal static ColumnDescriptor PrimaryKey<T>(IDataContext db)
-            => db.MappingSchema.GetEntityDescriptor(typeof(T)).Columns.First(c => c.IsPrimaryKey);
-
-        // The row whose primary key equals id; id is sent as a parameter.
-        internal static Expression<Func<T, bool>> KeyEquals<T>(ColumnDescriptor key, object id)
-        {
-            Expression<Func<object>> value = () => id;
-            var x = Expression.Parameter(typeof(T), "x");
-            var equals = Expression.Equal(Expression.MakeMemberAccess(x, key.MemberInfo), Expression.Convert(value.Body, key.MemberType));
-            return Expression.Lambda<Func<T, bool>>(equals, x);
-        }
     }
 
     public class SugarQueryable<T> where T : class
@@ -76,7 +64,15 @@ namespace SqlSugar
 
         public Task<T> FirstAsync() => _query.FirstOrDefaultAsync();
 
-        public Task<T> InSingleAsync(object id) => _query.FirstOrDefaultAsync(SqlSugarClient.KeyEquals<T>(SqlSugarClient.PrimaryKey<T>(_db), id));
+        // The row whose primary key equals id; id is sent as a parameter.
+        public Task<T> InSingleAsync(object id)
+        {
+            var key = _db.MappingSchema.GetEntityDescriptor(typeof(T)).Columns.First(c => c.IsPrimaryKey);
+            Expression<Func<object>> value = () => id;
+            var x = Expression.Parameter(typeof(T), "x");
+            var equals = Expression.Equal(Expression.MakeMemberAccess(x, key.MemberInfo), Expression.Convert(value.Body, key.MemberType));
+            return _query.FirstOrDefaultAsync(Expression.Lambda<Func<T, bool>>(equals, x));
+        }
     }
 
     public class SugarInsertable<T>
