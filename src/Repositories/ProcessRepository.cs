@@ -109,39 +109,27 @@ namespace Biz.Process.Repositories
 
         public async Task StopProcess(int processId)
         {
-            var process = new ProcessRecord
-            {
-                Id = processId
-            };
             // Only EndTime is written, so a row's other columns keep their values; an id with no
             // row updates nothing and throws nothing.
-            await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord { EndTime = DateTime.Now }).Where(x => x.Id == process.Id).ExecuteCommandAsync();
+            await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord { EndTime = DateTime.Now }).Where(x => x.Id == processId).ExecuteCommandAsync();
         }
 
         public async Task UpdateProcess(int processId)
         {
-            var process = new ProcessRecord
-            {
-                Id = processId
-            };
             // Touches UpdateTime alone; with UpdateServerTime set on that column the stored value
             // may come from the database clock.
-            await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord { UpdateTime = DateTime.Now }).Where(x => x.Id == process.Id).ExecuteCommandAsync();
+            await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord { UpdateTime = DateTime.Now }).Where(x => x.Id == processId).ExecuteCommandAsync();
         }
 
         public async Task UpdateProcessVin(int processId, string vin)
         {
-            var process = new ProcessRecord
-            {
-                Id = processId
-            };
             // Only SerialNo changes; the vin argument is stored as the serial number.
             await _db.GetDb().Updateable<ProcessRecord>().SetColumns(x => new ProcessRecord
             {
 
                 SerialNo = vin,
 
-            }).Where(x => x.Id == process.Id).ExecuteCommandAsync();
+            }).Where(x => x.Id == processId).ExecuteCommandAsync();
         }
 
         /// <summary>
@@ -152,11 +140,6 @@ namespace Biz.Process.Repositories
         /// <param name="append">是否追加到原有备注,默认为false(覆盖)</param>
         public async Task UpdateProcessRemark(int processId, string remark, bool append = false)
         {
-            var process = new ProcessRecord
-            {
-                Id = processId
-            };
-
             // With append set, the new text is added to the stored remark in the UPDATE itself, so
             // there is no separate read first.
             await _db.GetDb().Updateable<ProcessRecord>()
@@ -166,7 +149,7 @@ namespace Biz.Process.Repositories
                         (x.Remark + remark) :  // 追加备注
                         remark                 // 覆盖备注
                 })
-                .Where(x => x.Id == process.Id)
+                .Where(x => x.Id == processId)
                 .ExecuteCommandAsync();
         }
     }
