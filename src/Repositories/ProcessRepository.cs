@@ -59,7 +59,7 @@ namespace Biz.Process.Repositories
         /// <param name="serialNo">序列号</param>  
         /// <param name="name">工序名称</param>  
         /// <param name="type">工序类型</param>  
-        /// <returns>插入影响的行数</returns>  
+        /// <returns>新记录的 ID</returns>  
         public async Task<int> AddProcess(string serialNo, string name, string type)
         {
             var process = new ProcessRecord
@@ -71,8 +71,6 @@ namespace Biz.Process.Repositories
                 EndTime = DateTime.Now
                 // 其他字段使用默认值  
             };
-            // Returns the new identity value, not a row count, whatever the doc comment above
-            // says.
             return await _db.GetDb().Insertable(process).ExecuteReturnIdentityAsync();
         }
         // 添加工序记录  
